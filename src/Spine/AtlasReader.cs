@@ -1,0 +1,40 @@
+namespace Spine
+{
+	public enum Format
+	{
+		Alpha,
+		Intensity,
+		LuminanceAlpha,
+		RGB565,
+		RGBA4444,
+		RGB888,
+		RGBA8888
+	}
+
+	public enum TextureFilter
+	{
+		Nearest,
+		Linear,
+		MipMap,
+		MipMapNearestNearest,
+		MipMapLinearNearest,
+		MipMapNearestLinear,
+		MipMapLinearLinear
+	}
+
+	public enum TextureWrap
+	{
+		MirroredRepeat,
+		ClampToEdge,
+		Repeat
+	}
+
+	/// <summary>
+	/// Unload takes the texture as object; implementations cast it back to their own type.
+	/// </summary>
+	public interface TextureLoader
+	{
+		void Load (AtlasPage page, string path);
+		void Unload (object texture);
+	}
+}
