@@ -245,9 +245,9 @@ public class MainMenu : MonoBehaviour
         foreach (AnimatedItem ai in animatedItems)
         {
             Vector3 amount;
-            if (ai.direction == AnimatedItem.Direction.Horizontal)
+            if (ai.direction == AnimatedItem.Direction.Right)
             {
-                // Horizontal items move only half a screen width; Up and Down move a full screen
+                // Right items move only half a screen width; Up and Down move a full screen
                 // height.
                 amount = new Vector3(screenSize.width * 0.5f, 0, 0);
             }

@@ -127,7 +127,7 @@ public class Options : PopUpMenu
             i++;
         }
 
-        EvlalixStrings evlalixLoginText = GPGS.Instance.IsUserAuthenticated() ? EvlalixStrings.MENU_OPTIONS_GPLUS_LOGOUT : EvlalixStrings.MENU_OPTIONS_GPLUS_LOGIN;
+        EvlalixStrings evlalixLoginText = GPGS.Instance.IsUserAuthenticated() ? EvlalixStrings.MENU_SIGN_OUT : EvlalixStrings.MENU_SIGN_IN;
         string loginText = EvlalixStringManager.sharedManager().getString(evlalixLoginText);
         gPlusLabel.text = loginText;
         gPlusLabel.Commit();

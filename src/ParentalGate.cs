@@ -35,9 +35,8 @@ public class ParentalGate : PopUpMenu
     public override void Show(GameObject parentMenu, bool animMiddleCenter, bool cameraRegister)
     {
         base.Show(parentMenu, animMiddleCenter, cameraRegister);
-        // Appends to the existing text, so each Show adds to what is already there rather than
-        // replacing it.
-        message.text += " ";
+        // The prompt is set afresh, so only the current digits follow it.
+        message.text = EvlalixStringManager.sharedManager().getString(EvlalixStrings.MENU_PARENTAL_GATE_MESSAGE) + " ";
 
         for (int i = 0; i < numberRequiredCount; i++)
         {

@@ -75,7 +75,7 @@ public class Player : MonoBehaviour
 	{
         gameObject.SetActive(true);
 
-		if (gameplay.GetState() != Gameplay.State.WaitingToStart)
+		if (gameplay.GetState() != Gameplay.State.MainMenu)
 		{
 			fallCollider.Reset();
 		}

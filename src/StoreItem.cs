@@ -165,8 +165,8 @@ public class StoreItem : MonoBehaviour {
 			// Only DoubleCoins ever sets level, so it cannot be bought twice; other in-app items
 			// can be bought again.
 			if (level < 1) {
-				Unibiller.initiatePurchase(inappId);
-				SoundUtils.Play(store.soundBuyCoins);
+				parentalGate.Show(store.gameObject, true, true);
+				parentalGate.dismissDelegate = ParentalGateDelegate;
 			}
 		} else {
 			int finalPrice = uniquePrice;
