@@ -92,7 +92,7 @@ namespace Example
 		{
 			GameObject go = Camera("Tutorial");
 			tutorial = Add<Tutorial>(go);
-			tutorial.title = Label("TutorialTitle", go, EvlalixStrings.TUTORIAL_TITLE, 480, 560);
+			tutorial.title = Text("TutorialTitle", go, "", 480, 560);
 			tutorial.stepTitle = Text("TutorialStep", go, "", 480, 500);
 			tutorial.message = Text("TutorialMessage", go, "", 480, 450);
 			tutorial.gameplay = gameplay;
