@@ -10,7 +10,7 @@ namespace Example
 		static void BuildMenus()
 		{
 			// Missions: three packs of three, each mission named uniquely for its saved progress.
-			MissionManager missionManager = Add<MissionManager>(Obj("Missions"));
+			MissionManager missionManager = Add<MissionManager>(Obj("MissionManager"));
 			missionManager.missionsPacksByOrder = new[] {
 				Pack(missionManager, 0, Goal(EvlalixStrings.MISSIONS_JUMP_SINGLE, 5), Goal(EvlalixStrings.MISSIONS_COINS_SINGLE, 10), Goal(EvlalixStrings.MISSIONS_DISTANCE_SINGLE, 300)),
 				Pack(missionManager, 1, Goal(EvlalixStrings.MISSIONS_DISTANCE_COINS_SINGLE, 200), Goal(EvlalixStrings.MISSIONS_ZOMBIES_SINGLE, 3), Goal(EvlalixStrings.MISSIONS_KILL_SINGLE, 2)),

@@ -75,6 +75,7 @@ namespace Example
 			tk2dUIItem item = Add<tk2dUIItem>(go);
 			item.target = target.gameObject;
 			item.handler = handler;
+			Add<tk2dUISoundItem>(go).clip = click;
 			return item;
 		}
 
@@ -115,6 +116,8 @@ namespace Example
 		}
 
 		static AudioClip Sound(string name) { return new AudioClip { name = name }; }
+
+		static readonly AudioClip click = Sound("click");
 
 		// Loading and samples
 
