@@ -91,6 +91,7 @@ namespace Example
 			SectorFactory factory = Add<SectorFactory>(managers);
 			factory.gameplay = gameplay;
 			factory.gameCamera = gameCamera;
+			factory.platformPool = 25;
 			platformManager = Add<PlatformManager>(managers);
 			platformManager.gameplay = gameplay;
 			platformManager.gameCamera = gameCamera;
