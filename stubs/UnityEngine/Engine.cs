@@ -51,13 +51,9 @@ namespace UnityEngine
 		/// </summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects) go.destroyed = true;
-			objects.Clear();
+			DropScene();
 			scenes.Clear();
 			sceneOrder.Clear();
-			invokes.Clear();
-			routines.Clear();
-			touching.Clear();
 			keysHeld.Clear(); keysDown.Clear(); keysUp.Clear(); nextDown.Clear(); nextUp.Clear(); nextEvents.Clear();
 			pendingGuiTap = null;
 			pendingScene = null;
@@ -88,11 +84,7 @@ namespace UnityEngine
 		public static void LoadScene(string name)
 		{
 			if (!scenes.ContainsKey(name)) throw new ArgumentException("No scene registered as " + name);
-			foreach (GameObject go in objects) go.destroyed = true;
-			objects.Clear();
-			invokes.Clear();
-			routines.Clear();
-			touching.Clear();
+			DropScene();
 			CurrentScene = name;
 			building = true;
 			try {
@@ -103,6 +95,15 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList()) {
 				if (go.activeInHierarchy) Wake(go);
 			}
+		}
+
+		static void DropScene()
+		{
+			foreach (GameObject go in objects) go.destroyed = true;
+			objects.Clear();
+			invokes.Clear();
+			routines.Clear();
+			touching.Clear();
 		}
 
 		internal static AsyncOperation LoadLevelAsync(string name)
@@ -159,15 +160,15 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in starting) {
 					if (b.started || !b.enabled || !b.gameObject.activeInHierarchy) continue;
 					b.started = true;
-					Call(b, "Start", null, false);
+					Call(b, "Start");
 				}
 			}
 
 			foreach (MonoBehaviour b in Behaviours()) {
-				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "Update", null, false);
+				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "Update");
 			}
 			foreach (MonoBehaviour b in Behaviours()) {
-				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "LateUpdate", null, false);
+				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "LateUpdate");
 			}
 
 			RunInvokes();
@@ -179,7 +180,7 @@ namespace UnityEngine
 			foreach (Event e in events) {
 				Event.current = e;
 				foreach (MonoBehaviour b in Behaviours()) {
-					if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnGUI", null, false);
+					if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnGUI");
 				}
 			}
 			Event.current = null;
@@ -210,12 +211,10 @@ namespace UnityEngine
 
 		static void Broadcast(string message, object value)
 		{
-			foreach (MonoBehaviour b in Behaviours()) Call(b, message, value, false);
+			foreach (MonoBehaviour b in Behaviours()) Call(b, message, value);
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }
-
-		internal static bool HasAwoken(Component c) { return c.awoken; }
 
 		internal static void ComponentAdded(Component c)
 		{
@@ -238,9 +237,9 @@ namespace UnityEngine
 		{
 			if (!c.awoken) {
 				c.awoken = true;
-				Call(c, "Awake", null, false);
+				Call(c, "Awake");
 			}
-			if (c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy) Call(c, "OnEnable", null, false);
+			if (c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy) Call(c, "OnEnable");
 		}
 
 		internal static void LiveChanged(GameObject go, bool wasLive)
@@ -257,7 +256,7 @@ namespace UnityEngine
 		static void Sleep(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray()) {
-				if (c is Behaviour && c.awoken && ((Behaviour)c).enabled) Call(c, "OnDisable", null, false);
+				if (c is Behaviour && c.awoken && ((Behaviour)c).enabled) Call(c, "OnDisable");
 				if (c is MonoBehaviour) routines.RemoveAll(r => r.owner == c);
 			}
 			foreach (Transform child in go.transform.children.ToArray()) {
@@ -269,7 +268,7 @@ namespace UnityEngine
 		/// Calls a method by name, private or not, looking through base classes; a one-parameter method is
 		/// preferred when the argument fits it, else a method without parameters.
 		/// </summary>
-		internal static object Call(Component c, string name, object value, bool message)
+		internal static object Call(Component c, string name, object value = null)
 		{
 			MethodInfo[] found = Methods(c.GetType(), name);
 			if (found.Length == 0) return null;
@@ -329,7 +328,7 @@ namespace UnityEngine
 				} else {
 					invokes.Remove(i);
 				}
-				Call(i.target, i.method, null, false);
+				Call(i.target, i.method);
 			}
 		}
 

@@ -136,7 +136,7 @@ namespace UnityEngine
 		{
 			if (!activeInHierarchy) return;
 			foreach (Component c in components.ToArray()) {
-				if (c is MonoBehaviour) Engine.Call(c, methodName, value, true);
+				if (c is MonoBehaviour) Engine.Call(c, methodName, value);
 			}
 		}
 
@@ -186,8 +186,8 @@ namespace UnityEngine
 			set {
 				if (isEnabled == value) return;
 				isEnabled = value;
-				if (gameObject != null && gameObject.activeInHierarchy && Engine.HasAwoken(this)) {
-					Engine.Call(this, value ? "OnEnable" : "OnDisable", null, false);
+				if (gameObject != null && gameObject.activeInHierarchy && awoken) {
+					Engine.Call(this, value ? "OnEnable" : "OnDisable");
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, null, false), methodName);
+			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
 		}
 		/// <summary>
 		/// Stops only coroutines that were started by that name.
