@@ -167,9 +167,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours()) {
 				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "Update");
 			}
-			foreach (MonoBehaviour b in Behaviours()) {
-				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "LateUpdate");
-			}
 
 			RunInvokes();
 			RunCoroutines();
