@@ -163,8 +163,8 @@ public class Debriefing : MonoBehaviour {
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			// Back is ignored while the store is open.
-			if (!store.gameObject.activeSelf) {
+			// Back is ignored while the store is open or the screen is already closing.
+			if (!store.gameObject.activeSelf && !IsInvoking("ApplyReset") && !IsInvoking("ApplyOpenHome")) {
 				OpenHome();
 				SoundUtils.Play(backSound);
 			}

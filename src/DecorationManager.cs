@@ -29,6 +29,8 @@ public class DecorationManager : MonoBehaviour
 		{
 			decoration.gameObject.SetActive(false);
 		}
+		// The pool hands these out again, so they are no longer tracked here.
+		decorations.Clear();
 	}
 	
 	void Update()

@@ -98,10 +98,8 @@ public class Gameplay : MonoBehaviour
         currentLocationType = initialLocation;
         Location l = GetLocation(currentLocationType);
         l.SetActive(true);
-        // The bag is filled with types in enum order, so index 0 is the first type; removing it
-        // assumes initialLocation is that type, which keeps the starting area from being picked
-        // again straight away.
-        randomLocations.RemoveAt(0);
+        // The starting area leaves the bag, so it is not picked again straight away.
+        randomLocations.Remove(initialLocation);
 
         SetDefaultStats();
 
@@ -235,9 +233,8 @@ public class Gameplay : MonoBehaviour
         distanceSign.Reset();
 
         ResetRandomLocationContainer();
-        // Same removal as in Start: the first enum type, taken to be the starting area, leaves the
-        // bag.
-        randomLocations.RemoveAt(0);
+        // Same removal as in Start: the starting area leaves the bag.
+        randomLocations.Remove(initialLocation);
 
         // Must follow ResetLocations, which sets the difficulty index back to 0.
         currentPlayer.Speed = GetCurrentDifficultSetting().speed;

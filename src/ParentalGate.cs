@@ -54,6 +54,8 @@ public class ParentalGate : PopUpMenu
         codeEntered.Commit();
 
         numberEnteredIndex = 0;
+        // A new showing starts unanswered, so closing it without the digits does not pass.
+        result = false;
     }
 
 

@@ -38,6 +38,7 @@ public class Player : MonoBehaviour
 	private float isJustTranslated;
 	private float powerupTimer;
 	private bool isPowerupFadingOut;
+	private IEnumerator damageFadeOut;
 
 	public float gravity = -90;
 	public float jumpDeceleration = -30;
@@ -212,9 +213,8 @@ public class Player : MonoBehaviour
 							skeletonAnimation.animationName = "stumble";
 							skeletonAnimation.loop = false;
 							skeletonAnimation.timeScale = 1;
-							// Stops a pending fade-out by name; FadeOutSprite is started with an
-							// IEnumerator, so this may not find it.
-							StopCoroutine("FadeOutSprite");
+							// Stops a pending fade-out of the overlay before fading it in again.
+							if (damageFadeOut != null) StopCoroutine(damageFadeOut);
 							StartCoroutine(FadeInSprite(damage.GetComponent<tk2dSprite>(), 0.25f));
 							Invoke("HideDamage", 0.25f);
 						}
@@ -280,7 +280,13 @@ public class Player : MonoBehaviour
 		}
 		else if (other.tag == "Powerup" && GetState() != State.Died)
 		{
-			// A new power-up replaces any active one without deactivating the old one.
+			// A new power-up replaces any active one: its fade-out stops and the old one is released.
+			if (this.powerup)
+			{
+				StopCoroutine("FadeOutPowerupEffect");
+				this.isPowerupFadingOut = false;
+				this.powerup.SetState(Powerup.State.Inactive);
+			}
 			this.powerup = other.GetComponent<Powerup>();
 			this.powerup.SetState(Powerup.State.Active);
 			this.powerupTimer = 0;
@@ -294,6 +300,21 @@ public class Player : MonoBehaviour
 		{
 			this.wallCollider = null;
 		}
+	}
+
+	/// <summary>
+	/// Deactivation (off screen, boarding the bus) ends the running coroutines, so what their ends
+	/// would do is done here: the power-up fading out is released and the blink is switched off.
+	/// </summary>
+	void OnDisable()
+	{
+		if (this.isPowerupFadingOut)
+		{
+			if (this.powerup) this.powerup.SetState(Powerup.State.Inactive);
+			this.powerup = null;
+			this.isPowerupFadingOut = false;
+		}
+		renderer.sharedMaterial.SetFloat("doBlink", 0f);
 	}
 
 	/// <summary>
@@ -453,7 +474,7 @@ public class Player : MonoBehaviour
 					this.powerupTimer = 0;
 					if (this.powerup.effect)
 					{
-						StartCoroutine(FadeOutPowerupEffect(0.3f));
+						StartCoroutine("FadeOutPowerupEffect", 0.3f);
 					}
 					else
 					{
@@ -688,7 +709,8 @@ public class Player : MonoBehaviour
 
 	void HideDamage()
 	{
-		StartCoroutine(FadeOutSprite(damage.GetComponent<tk2dSprite>(), 1f));
+		damageFadeOut = FadeOutSprite(damage.GetComponent<tk2dSprite>(), 1f);
+		StartCoroutine(damageFadeOut);
 	}
 
 	/// <summary>

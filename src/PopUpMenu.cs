@@ -118,7 +118,7 @@ public class PopUpMenu : MonoBehaviour {
 			blackLayer.color = new Color(blackLayer.color.r, blackLayer.color.g, blackLayer.color.b, 0f);
 		}
 
-		StartCoroutine(FadeInBlackLayer(animTime));
+		StartCoroutine("FadeInBlackLayer", animTime);
 
 		if (isCameraRegister) {
 			// Both cameras stop taking input during the animation; this popup's camera is
@@ -159,6 +159,8 @@ public class PopUpMenu : MonoBehaviour {
 
 		}
 
+		// A fade in still running would finish the show after this hide, so it stops here.
+		StopCoroutine("FadeInBlackLayer");
 		StartCoroutine(FadeOutBlackLayer(animTime));
 
 		if (isCameraRegister) tk2dUIManager.UnregisterCamera(GetComponent<tk2dUICamera>());

@@ -19,6 +19,7 @@ public class PrizeMenu : PopUpMenu {
 	public int[] rewards;
 
 	private tk2dUIItem selectedItem;
+	private Vector3 selectedItemPosition;
 	private Coin[] coins;
 	private bool hexaAlreadySelected;
 	private bool rewardShowed;
@@ -60,6 +61,9 @@ public class PrizeMenu : PopUpMenu {
 		foreach (tk2dUIItem item in prizeButtons) {
 			item.enabled = true;
 		}
+
+		// The hexagon picked last time, moved down by ShowReward, goes back to its place.
+		if (selectedItem) selectedItem.transform.localPosition = selectedItemPosition;
 		
 		base.Show(parentMenu, animMiddleCenter, cameraRegister);
 	}
@@ -107,6 +111,7 @@ public class PrizeMenu : PopUpMenu {
 			                                      item.transform.position.z + 2f);
 
 			selectedItem = item;
+			selectedItemPosition = item.transform.localPosition;
 			hexaAlreadySelected = true;
 
 			// One random pack; rewards must have an entry for every pack index.

@@ -233,7 +233,7 @@ public class SectorFactory : MonoBehaviour {
 					Platform extraPlatform = CreateSinglePlatform();
 					sector.Add(extraPlatform);
 					lastPlatform = extraPlatform;
-					x = extraPlatform.transform.position.x + distance1;
+					x = extraPlatform.transform.position.x + distance1 * 0.5f;
 				}
 
 				break;

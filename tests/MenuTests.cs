@@ -193,9 +193,11 @@ public class MenuTests
 		Assert.InRange(Game.Live("ZombieBar").GetComponent<tk2dUIProgressBar>().Value, 0.39f, 0.41f);
 		Game.Run("tap Store", "wait 0.6");
 		Assert.NotNull(Game.Live("StoreMenu"));
-		Game.Run("tap StoreBack", "wait 0.6", "tap Restart", "wait 1");
+		// Escape while the screen closes for the restart changes nothing.
+		Game.Run("tap StoreBack", "wait 0.6", "tap Restart", "key Escape", "wait 1");
 		Assert.Equal(Gameplay.State.Ingame, Play.GetState());
 		Assert.Null(Game.Live("Debriefing"));
+		Assert.Null(Game.Live("Play"));
 		Play.Hp = 0;
 		Game.Run("wait 4.5", "key Escape", "wait 1");
 		Assert.Equal(Gameplay.State.MainMenu, Play.GetState());
@@ -346,6 +348,7 @@ public class MenuTests
 		Game.Run("wait 2.5");
 		Assert.NotNull(Game.Live("PrizeMenu"));
 		Assert.Equal(Gameplay.State.Debriefing, Play.GetState());
+		Vector3 hexa = Game.Live("Hexa0").transform.position;
 		Game.Run("tap Hexa0");
 		int coins = Settings.coins;
 		Game.Run("tap Hexa3");
@@ -354,6 +357,12 @@ public class MenuTests
 		Assert.Null(Game.Live("PrizeMenu"));
 		Game.Run("tap Restart", "wait 1");
 		Assert.Equal(Gameplay.State.Ingame, Play.GetState());
+		// The next prize shows the picked hexagon back in its place.
+		Settings.zombies = 50;
+		Play.Hp = 0;
+		Game.Run("wait 7");
+		Assert.NotNull(Game.Live("PrizeMenu"));
+		Assert.Equal(hexa, Game.Live("Hexa0").transform.position);
 		Game.NoErrors();
 	}
 

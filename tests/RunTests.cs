@@ -148,6 +148,15 @@ public class RunTests
 		Assert.Same(p, g.CurrentPlayer.PowerupActive);
 		Game.Run("wait 1");
 		Assert.Null(g.CurrentPlayer.PowerupActive);
+
+		// Taken off as the bus does while one fades out, then restarted: the next still runs out.
+		Grab(g, Powerup.Type.Magnet);
+		Game.Run("wait 5.1");
+		g.CurrentPlayer.SetState(Player.State.InBondi);
+		Game.Run("key Escape", "wait 1", "tap Restart", "wait 1");
+		Grab(g, Powerup.Type.Magnet);
+		Game.Run("wait 5.5");
+		Assert.Null(g.CurrentPlayer.PowerupActive);
 		Game.NoErrors();
 	}
 
@@ -284,14 +293,15 @@ public class RunTests
 		foreach (DifficultSetting d in g.difficultSettings) d.probabilityCoinSector = 100;
 		Settings.DistanceToResetPosition = 1000;
 		try {
-			Game.Run("tap Play", "wait 1");
+			// Restarted once: the decorations of the first run are handed out again.
+			Game.Run("tap Play", "wait 3", "key Escape", "wait 1", "tap Restart", "wait 1");
 			Player p = g.CurrentPlayer;
 			float ahead = X(p) - X(g.gameCamera), last = g.Distance;
 			int shifts = 0;
 			for (int i = 0; i < 900; i++) {
 				float cam = X(g.gameCamera);
 				// What stands still in the world is seen moving back 5 units a frame, shift or not.
-				var seen = Engine.LiveObjects.Where(o => (o.GetComponent<Platform>() || o.GetComponent<Obstacle>() || o.GetComponent<Decoration>() || o.GetComponent<Coin>()) && o.transform.position.x - cam > 0 && o.transform.position.x - cam < 960).ToDictionary(o => o, o => o.transform.position.x - cam);
+				var seen = Engine.LiveObjects.Where(o => (o.GetComponent<Platform>() || o.GetComponent<Obstacle>() || o.GetComponent<Decoration>() || o.GetComponent<Coin>()) && o.transform.position.x - cam > 0).ToDictionary(o => o, o => o.transform.position.x - cam);
 				Engine.Step();
 				if (X(g.gameCamera) < cam) shifts++;
 				foreach (var o in seen) Assert.Equal(o.Value - 5, o.Key.transform.position.x - X(g.gameCamera), 1);

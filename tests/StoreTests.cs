@@ -125,8 +125,12 @@ public class StoreTests
 		EnterGate(true);
 		Assert.Null(Game.Live("ParentalGate"));
 		Assert.True(Printed("Purchase failed: alfapack"));
+		// Shown again after a pass, Escape closes it (and the store) unanswered.
+		Game.Run("tap BuyMegapack", "wait 1", "key Escape", "wait 1");
+		Assert.Null(Game.Live("ParentalGate"));
+		Assert.False(Printed("Purchase failed: megapack"));
 
-		Game.Run("tap BuyBetapack", "wait 1");
+		Game.Run("tap Store", "wait 1", "tap CoinsTab", "tap BuyBetapack", "wait 1");
 		EnterGate(false);
 		Game.Run("tap AlertBack", "wait 1");
 		Assert.Null(Game.Live("ParentalGate"));

@@ -313,6 +313,11 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
 		}
 
+		internal static bool IsInvoking(MonoBehaviour target, string method)
+		{
+			return invokes.Any(i => i.target == target && i.method == method);
+		}
+
 		/// <summary>
 		/// An Invoke fires even when its object was deactivated meanwhile.
 		/// </summary>
@@ -338,9 +343,9 @@ namespace UnityEngine
 			return r.handle;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
+		internal static void StopCoroutines(MonoBehaviour owner, string name, IEnumerator body = null)
 		{
-			foreach (Routine r in routines.Where(r => r.owner == owner && (name == null || r.name == name)).ToList()) {
+			foreach (Routine r in routines.Where(r => r.owner == owner && (name == null || r.name == name) && (body == null || r.body == body)).ToList()) {
 				routines.Remove(r);
 				r.handle.done = true;
 			}

@@ -199,6 +199,7 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		/// <summary>
 		/// Runs to the first yield at once; refused on an object that is not live.
@@ -208,10 +209,15 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
 		}
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, value), methodName);
+		}
 		/// <summary>
 		/// Stops only coroutines that were started by that name.
 		/// </summary>
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, null, routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 	}
 
