@@ -98,14 +98,14 @@ public class BackgroundManager : MonoBehaviour
 
 		// Only the leftmost active sprite is moved each frame; the others are snapped to it
 		// further down.
-		float minorX = int.MaxValue;
+		float minX = int.MaxValue;
 		tk2dSprite firstBackground = null;
 		foreach (tk2dSprite sprite in backgrounds)
 		{
-			if (sprite.gameObject.activeSelf && sprite.transform.position.x < minorX)
+			if (sprite.gameObject.activeSelf && sprite.transform.position.x < minX)
 			{
 				firstBackground = sprite;
-				minorX = sprite.transform.position.x;
+				minX = sprite.transform.position.x;
 			}
 		}
 		

@@ -72,7 +72,7 @@ public class Enemy: Obstacle
 
 		dieEffect.gameObject.SetActive(true);
 		dieEffect.Play("trigger");
-		dieEffect.AnimationCompleted = DieEffectEcomplete;
+		dieEffect.AnimationCompleted = DieEffectComplete;
 		SoundUtils.Play (soundDie);
 	}
 	
@@ -110,7 +110,7 @@ public class Enemy: Obstacle
 		}
 	}
 
-	void DieEffectEcomplete (tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
+	void DieEffectComplete (tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
 	{
 		dieEffect.gameObject.SetActive(false);
 	}

@@ -42,10 +42,10 @@ public class ObstacleManager : MonoBehaviour
             tk2dSprite sprite = obstacle.GetComponent<tk2dSprite>();
             // Without a sprite, the right edge is estimated as twice the collider width past the
             // pivot; a tk2d sprite uses its bounds extent instead.
-            float realX = obstacle.transform.position.x + (boxCollider.size.x * 2);
+            float rightX = obstacle.transform.position.x + (boxCollider.size.x * 2);
             if(sprite)
-                realX = obstacle.transform.position.x + sprite.GetBounds().extents.x;
-            if (!obstacle.gameObject.activeSelf || realX < minX)
+                rightX = obstacle.transform.position.x + sprite.GetBounds().extents.x;
+            if (!obstacle.gameObject.activeSelf || rightX < minX)
             {
                 // Only the last match is kept, so at most one obstacle is removed per frame; any
                 // others go in later frames.

@@ -35,7 +35,7 @@ public class Player : MonoBehaviour
 
 	private bool doubleJumpAvailable;
 	private bool isCollidingFloor;
-	private float isJustTranslated;
+	private float justTranslatedTimer;
 	private float powerupTimer;
 	private bool isPowerupFadingOut;
 	private IEnumerator damageFadeOut;
@@ -116,9 +116,9 @@ public class Player : MonoBehaviour
 			bool xLowerThan20 = xDifference < boxCollider.size.x * 0.2f;
 			// When both overlaps are deep, a downward or level move still resolves as a landing
 			// rather than a wall hit.
-			bool yLowerThan20AndFalling = !yLowerThan20 && !xLowerThan20 && differencePosition.y <= 0;
+			bool isDeepAndFalling = !yLowerThan20 && !xLowerThan20 && differencePosition.y <= 0;
 
-			if (yLowerThan20 || yLowerThan20AndFalling)
+			if (yLowerThan20 || isDeepAndFalling)
 			{
                 if (other.tag == "Enemy")
                 {
@@ -414,15 +414,15 @@ public class Player : MonoBehaviour
 
 		// Floor probe, skipped for 0.5 s after Translate: two rays just below the bottom corners;
 		// if neither hits, the player starts falling.
-		if (this.isCollidingFloor && this.isJustTranslated < 0)
+		if (this.isCollidingFloor && this.justTranslatedTimer < 0)
 		{
-			float originPointY = transform.position.y + boxCollider.center.y * 0.5f - (boxCollider.size.y * 0.5f) / 2;
-			float originX = transform.position.x + boxCollider.center.x * 0.5f + (boxCollider.size.x * 0.5f) / 2;
-			float originXFallSize = transform.position.x + boxCollider.center.x * 0.5f - (boxCollider.size.x * 0.5f) / 2;
+			float originY = transform.position.y + boxCollider.center.y * 0.5f - (boxCollider.size.y * 0.5f) / 2;
+			float originRightX = transform.position.x + boxCollider.center.x * 0.5f + (boxCollider.size.x * 0.5f) / 2;
+			float originLeftX = transform.position.x + boxCollider.center.x * 0.5f - (boxCollider.size.x * 0.5f) / 2;
 			float underY = boxCollider.size.y * 0.01f;
 
-			Vector3 originLeft = new Vector3(originXFallSize, originPointY - underY, 0);
-			Vector3 originRight = new Vector3(originX, originPointY - underY, 0);
+			Vector3 originLeft = new Vector3(originLeftX, originY - underY, 0);
+			Vector3 originRight = new Vector3(originRightX, originY - underY, 0);
 			bool leftCollides = Physics.Raycast(originLeft, Vector3.forward, 1000);
 			bool rightCollides = Physics.Raycast(originRight, Vector3.forward, 1000);
 
@@ -432,9 +432,9 @@ public class Player : MonoBehaviour
 			}
 		}
 
-		if (this.isJustTranslated >= 0)
+		if (this.justTranslatedTimer >= 0)
 		{
-			this.isJustTranslated -= Time.deltaTime;
+			this.justTranslatedTimer -= Time.deltaTime;
 		}
 
 		if (gameplay.GetState() == Gameplay.State.Debriefing)
@@ -658,24 +658,23 @@ public class Player : MonoBehaviour
 			return false;
 		}
 
-		bool collidesY = boxCollider.bounds.max.y < gameCamera.transform.position.y;
-		// Despite the name, this means the player is left behind horizontally.
-		bool collidesX = boxCollider.bounds.max.x + boxCollider.size.x * 0.5f < gameCamera.transform.position.x;
+		bool isBelowScreen = boxCollider.bounds.max.y < gameCamera.transform.position.y;
+		bool isLeftBehind = boxCollider.bounds.max.x + boxCollider.size.x * 0.5f < gameCamera.transform.position.x;
 
-		if (collidesY)
+		if (isBelowScreen)
 		{
 			SoundUtils.Play(soundDieFall);
 
             Tracking.dieFallGeneral++;
 		}
-		else if (collidesX)
+		else if (isLeftBehind)
 		{
 			SoundUtils.Play(soundDieStuck);
             
             Tracking.dieStuckGeneral++;
 		}
 
-		bool result = collidesX || collidesY;
+		bool result = isLeftBehind || isBelowScreen;
 
 		if (result)
 		{
@@ -704,7 +703,7 @@ public class Player : MonoBehaviour
 	{
 		transform.Translate(x, y, z);
 		previousPosition.x += x;
-		this.isJustTranslated = 0.5f;
+		this.justTranslatedTimer = 0.5f;
 	}
 
 	void HideDamage()

@@ -6,13 +6,13 @@ public class PlayerFallCollider : MonoBehaviour
 	/// Count of overlapping platforms and vehicles, so overlapping surfaces don't end contact
 	/// early.
 	/// </summary>
-	private int isColliding;
+	private int collidingCount;
 
 	void OnTriggerEnter(Collider other)
 	{
 		if (other.tag == "Platform" || other.tag == "Vehicle")
 		{
-			isColliding++;
+			collidingCount++;
 		}
 	}
 
@@ -21,17 +21,17 @@ public class PlayerFallCollider : MonoBehaviour
 		if (other.tag == "Platform" || other.tag == "Vehicle")
 		{
 			// Clamped at zero because Reset may clear the count while triggers are still inside.
-			isColliding = Mathf.Max(isColliding - 1, 0);
+			collidingCount = Mathf.Max(collidingCount - 1, 0);
 		}
 	}
 
 	public bool IsColliding()
 	{
-		return isColliding > 0;
+		return collidingCount > 0;
 	}
 
 	public void Reset()
 	{
-		isColliding = 0;
+		collidingCount = 0;
 	}
 }

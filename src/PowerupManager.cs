@@ -97,12 +97,12 @@ public class PowerupManager : MonoBehaviour {
 	/// state, including when the array is empty.
 	/// </summary>
 	private bool isAllPowerUpsInactive() {
-		bool isActive = true;
+		bool allInactive = true;
 		foreach(Powerup p in powerups) {
 			if(p.GetState() != Powerup.State.Inactive) {
-				isActive = false;
+				allInactive = false;
 			}
 		}
-		return isActive;
+		return allInactive;
 	}
 }

@@ -115,15 +115,15 @@ public class PrizeMenu : PopUpMenu {
 			hexaAlreadySelected = true;
 
 			// One random pack; rewards must have an entry for every pack index.
-			int package = Random.Range(0, packs.Length);
-			tk2dSprite pack = packs[package];
+			int packIndex = Random.Range(0, packs.Length);
+			tk2dSprite pack = packs[packIndex];
 			Debriefing debriefing = parent.GetComponent<Debriefing>();
 
 			foreach (tk2dSprite sprite in packs) {
 				sprite.gameObject.SetActive(sprite == pack);
 			}
 
-			prizeMoney = rewards[package];
+			prizeMoney = rewards[packIndex];
 			// Coins are added and saved at once; the count-up below is display only.
 			Settings.coins += prizeMoney;
 			coinPrize.text = prizeMoney.ToString();
@@ -154,8 +154,8 @@ public class PrizeMenu : PopUpMenu {
 			}
 
 			// All buttons are turned off so only one pick counts.
-			foreach (tk2dUIItem item2 in prizeButtons) {
-				item2.enabled = false;
+			foreach (tk2dUIItem button in prizeButtons) {
+				button.enabled = false;
 			}
 
 		}
@@ -191,8 +191,8 @@ public class PrizeMenu : PopUpMenu {
 	}
 
 	private void ShowReward(){
-		float y_size = selectedItem.GetComponentInChildren<tk2dSprite>().GetBounds().size.y;
-		iTween.MoveAdd(selectedItem.gameObject, Vector3.up * -y_size, .5f);
+		float ySize = selectedItem.GetComponentInChildren<tk2dSprite>().GetBounds().size.y;
+		iTween.MoveAdd(selectedItem.gameObject, Vector3.up * -ySize, .5f);
 		backButton.gameObject.SetActive(true);
 		// After one second a coin flies every 0.2 s until Update sees prizeMoney at zero or Hide
 		// cancels it.

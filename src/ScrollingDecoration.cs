@@ -27,8 +27,8 @@ public class ScrollingDecoration : MonoBehaviour {
 
         // Uses the sprite's right edge, so the decoration wraps only once it has fully passed the
         // camera position.
-        float spritePositionX = sprite.transform.position.x + sprite.GetBounds().extents.x;
-        if (spritePositionX < gameCamera.transform.position.x)
+        float spriteRightX = sprite.transform.position.x + sprite.GetBounds().extents.x;
+        if (spriteRightX < gameCamera.transform.position.x)
         {
             // While a transition is on screen, decorations are left where they are and wrap on a
             // later frame.

@@ -226,14 +226,14 @@ public class SectorFactory : MonoBehaviour {
 
 				// Extra flat platforms are appended until they cover distanceX measured from the
 				// left edge of the first one after the gap.
-				float distance1 = platform.GetComponent<tk2dSprite>().GetBounds().size.x;
-				float xLimit = platform.transform.position.x - distance1 * 0.5f;
+				float platformWidth = platform.GetComponent<tk2dSprite>().GetBounds().size.x;
+				float xLimit = platform.transform.position.x - platformWidth * 0.5f;
 				float x=xLimit;
 				while(x-xLimit < distanceX) {
 					Platform extraPlatform = CreateSinglePlatform();
 					sector.Add(extraPlatform);
 					lastPlatform = extraPlatform;
-					x = extraPlatform.transform.position.x + distance1 * 0.5f;
+					x = extraPlatform.transform.position.x + platformWidth * 0.5f;
 				}
 
 				break;
@@ -460,10 +460,10 @@ public class SectorFactory : MonoBehaviour {
         // in transition, the platforms must be always down on screen
         float newY = isTransition ? 0 : distance.y;
         // transition platforms always are in the ground
-        float radioMaxY = 0.98f;
+        float ratioMaxY = 0.98f;
         // Transition gaps stay flat and capped just under the ground limit so they keep the Ground
         // skin.
-        float limitMaxY = isTransition ? groundLimitY * radioMaxY : maxY;
+        float limitMaxY = isTransition ? groundLimitY * ratioMaxY : maxY;
 
         position.y = Mathf.Clamp(position.y + newY * (isUp ? 1 : -1), minY, limitMaxY);
 

@@ -36,7 +36,7 @@ public class Transition : Location {
 	/// Ignored while a transition is running, so a second call cannot move the enter gate or
 	/// restart the tunnels.
 	/// </summary>
-	public void Begin(Type LocationFrom, Type LocationTo) {
+	public void Begin(Type fromLocation, Type toLocation) {
 		if (isActive) {
 			return;
 		}
@@ -46,8 +46,8 @@ public class Transition : Location {
 		Vector3 lastPlatformPosition = platformManager.GetLastPlatformPosition();
 		
 		gameplay.CurrentLocationType = Type.Transition;
-		locationFrom = LocationFrom;
-		locationTo = LocationTo;
+		locationFrom = fromLocation;
+		locationTo = toLocation;
 		isActive = true;
 		isReadyToEnd = false;
 		// The distance to the exit is measured from here; TranslateAllPlatforms keeps it in step
