@@ -139,7 +139,7 @@ public class BackgroundManager : MonoBehaviour
 				// Each sprite snaps to a whole number of widths from the leftmost one, one unit
 				// less per step so neighbours overlap and leave no seams; with width 1024, a
 				// sprite 1024 away lands 1023 away.
-				float xRound = Mathf.Round((distance / firstBackground.GetBounds().size.x)) *  (firstBackground.GetBounds().size.x-1) + firstBackground.transform.position.x;
+				float xRound = Mathf.Round(distance / firstBackground.GetBounds().size.x) *  (firstBackground.GetBounds().size.x-1) + firstBackground.transform.position.x;
 				sprite.transform.position = new Vector3(xRound, sprite.transform.position.y, sprite.transform.position.z);
 			}
 

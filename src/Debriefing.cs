@@ -78,7 +78,7 @@ public class Debriefing : MonoBehaviour {
 		if (Settings.zombies > 0) {
 			int zombiesCount = Mathf.Min(Settings.zombies, zombiesCountToGift);
 			// Bar fill is capped at 1: 30 of 50 zombies gives 0.6, 70 gives 1.
-			zombieValueTarget = (float)zombiesCount / (float)zombiesCountToGift;
+			zombieValueTarget = (float)zombiesCount / zombiesCountToGift;
 			PlayerPrefs.SetFloat("zombiebar", zombieValueTarget);
 		}
 		
@@ -158,7 +158,7 @@ public class Debriefing : MonoBehaviour {
 		if (!isAnimInProgress) {
 			// The velocity restarts at zero each frame, so the bar eases towards its target
 			// without carrying speed.
-			float refVelocity = new float();
+			float refVelocity = 0f;
 			zombieBar.Value = Mathf.SmoothDamp(zombieBar.Value, zombieValueTarget, ref refVelocity, 0.15f);
 		}
 		
@@ -221,7 +221,7 @@ public class Debriefing : MonoBehaviour {
 	/// Bar restarts empty and fills to the current capped ratio, which is also saved.
 	/// </summary>
 	public void ResetZombieBar() {
-		zombieValueTarget = (float)Mathf.Min(Settings.zombies, zombiesCountToGift) / (float)zombiesCountToGift;
+		zombieValueTarget = (float)Mathf.Min(Settings.zombies, zombiesCountToGift) / zombiesCountToGift;
 		zombieBar.Value = 0f;
 		PlayerPrefs.SetFloat("zombiebar", zombieValueTarget);
 	}

@@ -55,8 +55,7 @@ public class DecorationSpawner : MonoBehaviour
 				}
 				else if (platform.type == Platform.Type.Gap && platform.GetFlipX())
 				{
-					int count = availablePlatforms.Count;
-					if (count>0){
+					if (availablePlatforms.Count>0){
 						CreateColumns(availablePlatforms, decorations);
 					}
 					else

@@ -68,8 +68,7 @@ public class MainMenu : MonoBehaviour
         // real spot is kept in OriginalPosition so ExpandCharacters can fan them back out.
         foreach (CharacterButton cb in characterButtons)
         {
-            Vector3 pos = cb.transform.position;
-            pos = spinSprite.transform.position;
+            Vector3 pos = spinSprite.transform.position;
             pos.z = cb.transform.position.z;
             // Must be read before the position is overwritten on the next line, or the expanded
             // layout is lost.
@@ -87,8 +86,7 @@ public class MainMenu : MonoBehaviour
 
         foreach (CharacterIcon ci in characterIcons)
         {
-            Vector3 pos = ci.transform.position;
-            pos = spinSprite.transform.position;
+            Vector3 pos = spinSprite.transform.position;
             pos.z = ci.transform.position.z;
             ci.transform.position = pos;
 

@@ -27,7 +27,7 @@ public class Mission : MonoBehaviour
     {
         // A name never saved reads as 0 and not won.
         currentValue =  PlayerPrefs.GetInt(name);
-        isWon = PlayerPrefs.GetInt(name+"w")==1 ? true : false;
+        isWon = PlayerPrefs.GetInt(name+"w")==1;
         stringComponent = this.GetComponent<StringManagerComponent>();
         DebugUtils.Assert(stringComponent, "Mission: StringId is no set");
     }

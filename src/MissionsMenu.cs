@@ -224,7 +224,7 @@ public class MissionsMenu : PopUpMenu
     private void UpdateMultiplyInfo() {
         MissionPack currentPack = missionManager.GetCurrentPack();
         // Divides by zero for an empty pack.
-        multiplyBar.Value = (float)currentPack.GetMissionCompleteCount() / (float)currentPack.GetMissionCount();
+        multiplyBar.Value = (float)currentPack.GetMissionCompleteCount() / currentPack.GetMissionCount();
         multiplyText.text = "x" + (Settings.scoreMultiplier + 1);
         multiplyText.Commit();
     }

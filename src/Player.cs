@@ -188,7 +188,7 @@ public class Player : MonoBehaviour
                         gameplay.Hp -= enemy.hurtHP;
 						Tracking.hitEnemiesSingle++;
 
-						other.GetComponent<Enemy>().Attack();
+						enemy.Attack();
 
                         SoundUtils.Play(soundHit);
 

@@ -177,7 +177,7 @@ public class PopUpMenu : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 			// With animTime 0.5 and a 60 fps frame, t grows about 0.033 per frame, so the fade
 			// takes about 30 frames. A time of zero would divide by zero.
-			t += Time.deltaTime / (time);
+			t += Time.deltaTime / time;
 			float alpha = Mathf.Lerp(0f, backgroundLayerAlpha, t);
 
 			if (blackLayer){
@@ -194,7 +194,7 @@ public class PopUpMenu : MonoBehaviour {
 		float t = 0.0f;
 		while (t < 1.0f) {
 			yield return new WaitForEndOfFrame();
-			t += Time.deltaTime / (time);
+			t += Time.deltaTime / time;
 			float alpha = Mathf.Lerp(backgroundLayerAlpha, 0f, t);
 
 			if (blackLayer){

@@ -25,6 +25,6 @@ public class PowerupButtonIngame : MonoBehaviour {
 
 		empty.gameObject.SetActive(storeItem.Level == 0);
 		// The button is disabled when none are owned and the empty sprite is shown in its place.
-		GetComponent<tk2dUIItem>().enabled = (storeItem.Level == 0) ? false : true;
+		GetComponent<tk2dUIItem>().enabled = storeItem.Level != 0;
 	}
 }

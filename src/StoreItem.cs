@@ -230,10 +230,6 @@ public class StoreItem : MonoBehaviour {
 				// For missions, logs the mission's string id and target, not the item id.
 				if (type == Type.Mission)
 				{
-					int missionId = int.Parse(id);
-					pack = missionManager.GetCurrentPack();
-					mission = pack.Missions[missionId];
-
 					Flurry.Instance.logEventWithParameters("ItemPurchased", new System.Collections.Generic.Dictionary<string, string>() 
 					                                       {
 											{"Category", category}, 

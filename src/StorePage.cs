@@ -70,9 +70,6 @@ public class StorePage : MonoBehaviour {
 				boardLocked.gameObject.SetActive(!selected);
 				boardUnlocked.gameObject.SetActive(selected);
 
-				string selectedText = EvlalixStringManager.sharedManager().getString(EvlalixStrings.STORE_SELECTED);
-				string selectText = EvlalixStringManager.sharedManager().getString(EvlalixStrings.STORE_SELECT);
-
 				selectedSprite.gameObject.SetActive(selected);
 				selectLabel.gameObject.SetActive(!selected);
 			}

@@ -60,7 +60,7 @@ public class Transition : Location {
 		
 		// Sprite bounds are centred, so adding the half-width puts the gate's left edge at the
 		// last platform.
-		Vector3 pos = new Vector3(lastPlatformPosition.x + (gate.GetBounds().extents.x), -1f, transform.position.z);
+		Vector3 pos = new Vector3(lastPlatformPosition.x + gate.GetBounds().extents.x, -1f, transform.position.z);
 		gate.transform.position = pos;
 		// Tunnels start two units before the gate's right edge, overlapping it slightly.
 		pos.x += gate.GetBounds().extents.x - 2f;
