@@ -35,7 +35,7 @@ public class Loading : MonoBehaviour {
 				lastTime = Time.realtimeSinceStartup;
 				frame ++;
 				// Cycles frame 0 to 3 to show zero to three dots.
-				frame %= 4;
+				frame %= points.Length;
 			}
 			
 			txtLoading.text = EvlalixStringManager.sharedManager().getString(EvlalixStrings.MENU_LOADING) + points[frame];

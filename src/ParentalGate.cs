@@ -41,7 +41,7 @@ public class ParentalGate : PopUpMenu
         for (int i = 0; i < numberRequiredCount; i++)
         {
             // Upper bound is exclusive: digits 0 to 9, matching the ten string ids.
-            numbersRequired[i] = Random.Range(0, 10);
+            numbersRequired[i] = Random.Range(0, numbersIds.Length);
             message.text += EvlalixStringManager.sharedManager().getString(numbersIds[numbersRequired[i]]);
             if (i < numberRequiredCount - 1)
             {
