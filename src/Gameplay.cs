@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using System.Timers;
 using GA.API;
 using System.Linq;
 

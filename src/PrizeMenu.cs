@@ -1,6 +1,4 @@
 using UnityEngine;
-using System;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Prize screen: the player picks one hexagon, gets a random coin pack, and the coins count up with
