@@ -17,7 +17,7 @@ public class DifficultSetting : MonoBehaviour
 	public Vector2 gapRangeMin = new Vector2(200, 100);
 	
 	/// <summary>
-	/// The probabilities look like percentages, with 50 meaning half.
+	/// Percentages, rolled against 0 to 99, so 50 means half.
 	/// </summary>
 	public int probabilityOfGap = 50;
 	public int probabilityOfCloseGap = 50;

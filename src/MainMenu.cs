@@ -54,7 +54,7 @@ public class MainMenu : MonoBehaviour
         Settings.Load();
         Tracking.LoadGeneralValues();
 
-        // Both store buttons start hidden; nothing shown here turns them back on.
+        // Both store buttons start hidden; nothing turns them back on.
         appStoreButton.gameObject.SetActive(false);
         googlePlayButton.gameObject.SetActive(false);
     }

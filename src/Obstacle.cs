@@ -13,7 +13,7 @@ public  class Obstacle : MonoBehaviour
     public Location.Type location;
 
     /// <summary>
-    /// Not read by any of the managers shown.
+    /// Tells models of one type apart; PlatformManager picks vehicles by it.
     /// </summary>
     public int id;
 
